@@ -56,7 +56,7 @@ public class WindCapsule : MonoBehaviour {
         if (Input.GetKeyDown("right")) {
             CurvePoint newCurvePoint = new CurvePoint();
             newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.right * 25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
-            (newCurvePoint.transform).name = "curve" + (CurvePoints.Count - 1);
+            (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
             spawnCurvePoint = CurvePoints.Count - 1;
@@ -64,7 +64,7 @@ public class WindCapsule : MonoBehaviour {
         if (Input.GetKeyDown("left")) {
             CurvePoint newCurvePoint = new CurvePoint();
             newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.right * -25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
-            (newCurvePoint.transform).name = "curve" + (CurvePoints.Count - 1);
+            (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
             spawnCurvePoint = CurvePoints.Count - 1;
@@ -72,7 +72,7 @@ public class WindCapsule : MonoBehaviour {
         if (Input.GetKeyDown("up")) {
             CurvePoint newCurvePoint = new CurvePoint();
             newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.up * 25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
-            (newCurvePoint.transform).name = "curve" + (CurvePoints.Count - 1);
+            (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
             spawnCurvePoint = CurvePoints.Count - 1;
@@ -80,7 +80,7 @@ public class WindCapsule : MonoBehaviour {
         if (Input.GetKeyDown("down")) {
             CurvePoint newCurvePoint = new CurvePoint();
             newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.up * -25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
-            (newCurvePoint.transform).name = "curve" + (CurvePoints.Count - 1);
+            (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
             spawnCurvePoint = CurvePoints.Count - 1;
