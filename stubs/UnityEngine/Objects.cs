@@ -44,7 +44,7 @@ namespace UnityEngine
         public int layer;
         public Transform transform => (Transform)components[0];
 
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             this.name = name;
             components.Add(new Transform { gameObject = this });
@@ -103,7 +103,6 @@ namespace UnityEngine
         public Transform parent;
         public Quaternion localRotation { get => rotation; set => rotation = value; }
         public Vector3 right => rotation * Vector3.right;
-        internal Vector3 forward => rotation * Vector3.forward;
     }
 
     public class Material
