@@ -89,13 +89,23 @@ public static class Scene
         string state = FormattableString.Invariant($"time {Time.time:0.00} camera {Camera.main.transform.position}\n");
         foreach (Main.PhysRigidbody b in main.rigidBodies)
         {
-            Vector3 facing = b.rigidBody.rotation * Vector3.forward;
-            state += FormattableString.Invariant($"{b.rigidBody.name} position {b.rigidBody.position} velocity {b.rigidBody.velocity} centre of mass {b.rigidBody.centerOfMass} y angle {Mathf.Atan2(facing.x, facing.z) / Mathf.Deg2Rad:0.0}\n");
+            state += FormattableString.Invariant($"{b.rigidBody.name} position {b.rigidBody.position} velocity {b.rigidBody.velocity} centre of mass {b.rigidBody.centerOfMass} y angle {Yaw(b.rigidBody.rotation):0.0}\n");
         }
         foreach (WindCapsule.CurvePoint p in windCapsule.CurvePoints)
         {
-            state += $"{p.transform.name} {p.transform.position} {(p.state ? "curved" : "straight")} {(p.transform.GetComponent<Renderer>().material.color.b == 1 ? "white" : "orange")}\n";
+            state += $"{p.transform.name} {p.transform.position} {(p.state ? "curved" : "straight")} {Colour(p)}\n";
         }
-        return state + $"segments {GameObject.FindGameObjectsWithTag("Sand").Count(o => o.GetComponent<Renderer>().enabled)}\n";
+        return state + $"segments {Segments().Length}\n";
     }
+
+    public static float Yaw(Quaternion rotation)
+    {
+        Vector3 facing = rotation * Vector3.forward;
+        return Mathf.Atan2(facing.x, facing.z) / Mathf.Deg2Rad;
+    }
+
+    public static string Colour(WindCapsule.CurvePoint p) => p.transform.GetComponent<Renderer>().material.color.b == 1 ? "white" : "orange";
+
+    // The track segments that are shown.
+    public static GameObject[] Segments() => GameObject.FindGameObjectsWithTag("Sand").Where(o => o.GetComponent<Renderer>().enabled).ToArray();
 }

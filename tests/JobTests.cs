@@ -14,9 +14,7 @@ public class JobTests
     Rigidbody ball => Scene.main.rigidBodies[0].rigidBody;
     Rigidbody box => Scene.main.rigidBodies[1].rigidBody;
     List<WindCapsule.CurvePoint> points => Scene.windCapsule.CurvePoints;
-    static GameObject[] segments => GameObject.FindGameObjectsWithTag("Sand").Where(o => o.GetComponent<Renderer>().enabled).ToArray();
-    static string Colour(WindCapsule.CurvePoint p) => p.transform.GetComponent<Renderer>().material.color.b == 1 ? "white" : "orange";
-    static float Yaw(Quaternion q) => Mathf.Atan2((q * Vector3.forward).x, (q * Vector3.forward).z) / Mathf.Deg2Rad;
+    static GameObject[] segments => Scene.Segments();
 
     public JobTests()
     {
@@ -94,7 +92,7 @@ public class JobTests
     {
         Scene.Play("");
         Assert.Equal(-6.4f, box.centerOfMass.y, 3);
-        Assert.Equal(16, Yaw(box.rotation), 2);
+        Assert.Equal(16, Scene.Yaw(box.rotation), 2);
         Scene.Play("*5");
         Assert.Equal(Mathf.Lerp(-6.4f, -0.6f, 33.32f * 0.1f / 8), box.centerOfMass.y, 3);
         Scene.Play("*10");
@@ -132,7 +130,7 @@ public class JobTests
     {
         Scene.Play("-5000,-5000");
         Assert.Equal(new[] { "curve0", "curve1", "curve2" }, points.Select(p => p.transform.name));
-        Assert.Equal(new[] { "orange", "orange", "white" }, points.Select(Colour));
+        Assert.Equal(new[] { "orange", "orange", "white" }, points.Select(Scene.Colour));
     }
 
     [Fact]
@@ -152,9 +150,9 @@ public class JobTests
     public void PointerHighlightsDragsAndFlipsPoints()
     {
         Scene.Play("600,124");
-        Assert.Equal(new[] { "orange", "white", "orange" }, points.Select(Colour));
+        Assert.Equal(new[] { "orange", "white", "orange" }, points.Select(Scene.Colour));
         Scene.Play("400,550");
-        Assert.Equal(new[] { "orange", "orange", "white" }, points.Select(Colour));
+        Assert.Equal(new[] { "orange", "orange", "white" }, points.Select(Scene.Colour));
         Scene.Play("mouse0 200,124");
         Scene.Play("mouse0 240,164");
         Scene.Play("240,164");
