@@ -79,7 +79,7 @@ public class Main : MonoBehaviour
             RaycastHit hit;
             var subtitleEvent = false;
            
-            if (!Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000f, layerMask))
+            if (!Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000f, layerMask) || !hit.collider.transform.GetComponent<Rigidbody>())
             {
                 return;
             }
@@ -118,15 +118,15 @@ public class Main : MonoBehaviour
                         // Needs the unscaled value to be at least 0.9375.
                         if (volume > 1.5f * 1.25f)
                         {
-                            collisionEnterScript.hitAudio[0].PlayOneShot(collisionEnterScript.largeClips[(int)(Random.value * collisionEnterScript.largeClips.Count)]);
+                            collisionEnterScript.hitAudio[0].PlayOneShot(collisionEnterScript.largeClips[Random.Range(0, collisionEnterScript.largeClips.Count)]);
                         }
                         if (collision.gameObject.tag == "Sand")
                         {
-                            collisionEnterScript.hitAudio[0].PlayOneShot(collisionEnterScript.sandClips[(int)(Random.value * collisionEnterScript.sandClips.Count)]);
+                            collisionEnterScript.hitAudio[0].PlayOneShot(collisionEnterScript.sandClips[Random.Range(0, collisionEnterScript.sandClips.Count)]);
                         }
                         else
                         {
-                            collisionEnterScript.hitAudio[0].PlayOneShot(collisionEnterScript.hitClips[(int)(Random.value * collisionEnterScript.hitClips.Count)]);
+                            collisionEnterScript.hitAudio[0].PlayOneShot(collisionEnterScript.hitClips[Random.Range(0, collisionEnterScript.hitClips.Count)]);
                         }
                         // Pitch falls between 0.8125 and 1.1875.
                         collisionEnterScript.hitAudio[0].pitch = Random.value * 0.5f * 0.75f + 0.8125f;

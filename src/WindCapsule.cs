@@ -247,11 +247,13 @@ public class WindCapsule : MonoBehaviour {
         newSegment.transform.position = position;
         newSegment.transform.rotation = rotation;
         newSegment.transform.localScale = scale;
-        newSegment.transform.GetComponent<Renderer>().material.SetColor("_Color", color);
 
         MeshFilter filter = newSegment.GetComponent<MeshFilter>();
         // srcMaterials must hold at least one material; it is used for all six faces.
         CreateCubeMesh(filter, (newSegment.transform).GetComponent<Renderer>(), new Material[] { srcMaterials[0], srcMaterials[0], srcMaterials[0], srcMaterials[0], srcMaterials[0], srcMaterials[0] });
+        foreach (Material material in newSegment.transform.GetComponent<Renderer>().materials) {
+            material.SetColor("_Color", color);
+        }
         if (addToAssets) {
             AssetTransform.Add(newSegment.transform);
             AssetName.Add(name);

@@ -65,6 +65,7 @@ public class JobTests
     [Fact]
     public void FlickWithBothButtonsGoesToDepthAndAPressOnEmptySpaceDoesNothing()
     {
+        Scene.main.layerMask = -1; // The default, so the press below lands on the backdrop, which has no rigidbody.
         Scene.Play("mouse0 400,550");
         Scene.Play("mouse0 400,560");
         Assert.Equal(Vector3.zero.ToString(), (ball.velocity - new Vector3(0, ball.velocity.y, 0)).ToString());

@@ -97,6 +97,7 @@ namespace UnityEngine
     {
         static readonly System.Random source = new System.Random(1);
         public static float value => (float)source.NextDouble();
+        public static int Range(int minInclusive, int maxExclusive) => source.Next(minInclusive, maxExclusive);
     }
 
     public struct Color

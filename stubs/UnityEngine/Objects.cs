@@ -120,6 +120,8 @@ namespace UnityEngine
         Material own;
         public Material material => own ??= new Material();
         public Material[] sharedMaterials = new Material[0];
+        // Instances of the shared materials, which replace them on this renderer.
+        public Material[] materials => sharedMaterials = Array.ConvertAll(sharedMaterials, m => new Material { color = m.color });
         internal override Component CloneTo(GameObject copy)
         {
             var c = (Renderer)base.CloneTo(copy);
