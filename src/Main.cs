@@ -77,7 +77,6 @@ public class Main : MonoBehaviour
             }
             
             RaycastHit hit;
-            var subtitleEvent = false;
            
             if (!Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000f, layerMask) || !hit.collider.transform.GetComponent<Rigidbody>())
             {
@@ -85,7 +84,7 @@ public class Main : MonoBehaviour
             }
 
             dragEventFired = true;
-            StartCoroutine(DragObject(hit.collider.transform.GetComponent<Rigidbody>(), subtitleEvent));
+            StartCoroutine(DragObject(hit.collider.transform.GetComponent<Rigidbody>(), reverseAxis: false));
         }
         else
         {
@@ -138,7 +137,7 @@ public class Main : MonoBehaviour
             // Pulls each body toward a point far below the origin, which is nearly straight down.
             // It is a force, not an acceleration, so heavier bodies fall more slowly; gravityMul
             // scales it.
-            rigidBody.GetComponent<Rigidbody>().AddForce((rigidBodies[i].rigidBody.position - new Vector3(0, -700000, 0)).normalized * -33.32f * rigidBodies[i].gravityMul);
+            rigidBody.AddForce((rigidBody.position - new Vector3(0, -700000, 0)).normalized * -33.32f * rigidBodies[i].gravityMul);
 
             if (rigidBody.velocity.magnitude > 78)
             {
