@@ -88,11 +88,11 @@ public class WindCapsule : MonoBehaviour {
         RaycastHit hit;
         // Casts up to 1000 units against layerMask to find the point under the cursor.
         if (Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit, 1000, layerMask)) {
-            bool dummy = false;
+            bool pointFound = false;
             for (int i = 0; i < CurvePoints.Count; i++) {
-                // dummy stops after the first matching point, so only one point is highlighted
+                // pointFound stops after the first matching point, so only one point is highlighted
                 // white and the rest are reset to orange.
-                if (!dummy && hit.transform == (CurvePoints[i].transform)) {
+                if (!pointFound && hit.transform == (CurvePoints[i].transform)) {
                     if (Input.GetMouseButtonDown(0)) {
                         movePnt = hit.transform;
                         // Keeps the grab spot under the cursor while dragging, instead of snapping
@@ -105,13 +105,13 @@ public class WindCapsule : MonoBehaviour {
                         CurvePoints[i].state = !CurvePoints[i].state;
                     }
                     (CurvePoints[i].transform).GetComponent<Renderer>().material.color = new Color(1f, 1f, 1f);
-                    dummy = true;
+                    pointFound = true;
                 }
                 else {
                     (CurvePoints[i].transform).GetComponent<Renderer>().material.color = new Color(0.94f, 0.66f, 0.0f);
                 }
             }
-            if (!dummy) {
+            if (!pointFound) {
                 (CurvePoints[spawnCurvePoint].transform).GetComponent<Renderer>().material.color = new Color(1f, 1f, 1f);
             }
         }
@@ -416,39 +416,39 @@ public class WindCapsule : MonoBehaviour {
         addid = 0;
         // N = 6 indices, one face. The two arrays take faces 0 and 1, which are -Y and +Y.
         int N = 6 * (x - 1) * (z - 1);
-        int[] FrontOrBackXSliceC = new int[N];
-        int[] FrontOrBackXSliceCC = new int[N];
+        int[] downFace = new int[N];
+        int[] upFace = new int[N];
         for (int i = 0; i < N; i++) {
-            FrontOrBackXSliceC[i] = indices[addid];
-            FrontOrBackXSliceCC[i] = indices[addid + N];
+            downFace[i] = indices[addid];
+            upFace[i] = indices[addid + N];
             addid++;
         }
         addid = addid + N;
         N = 6 * (x - 1) * (y - 1);
-        int[] UpOrDownXSliceC = new int[N];
-        int[] UpOrDownXSliceCC = new int[N];
+        int[] forwardFace = new int[N];
+        int[] backFace = new int[N];
         for (int i = 0; i < N; i++) {
-            UpOrDownXSliceC[i] = indices[addid];
-            UpOrDownXSliceCC[i] = indices[addid + N];
+            forwardFace[i] = indices[addid];
+            backFace[i] = indices[addid + N];
             addid++;
         }
         addid += N;
         N = 6 * (y - 1) * (z - 1);
-        int[] SideOrSideXSliceC = new int[N];
-        int[] SideOrSideXSliceCC = new int[N];
+        int[] rightFace = new int[N];
+        int[] leftFace = new int[N];
         for (int i = 0; i < N; i++) {
-            SideOrSideXSliceC[i] = indices[addid];
-            SideOrSideXSliceCC[i] = indices[addid + N];
+            rightFace[i] = indices[addid];
+            leftFace[i] = indices[addid + N];
             addid++;
         }
         // Submesh order follows the face order: 0-1 are Y faces, 2-3 are Z faces, and 4-5 are X
         // faces.
-        meshFilter.mesh.SetTriangles(FrontOrBackXSliceC, 0);
-        meshFilter.mesh.SetTriangles(FrontOrBackXSliceCC, 1);
-        meshFilter.mesh.SetTriangles(UpOrDownXSliceC, 2);
-        meshFilter.mesh.SetTriangles(UpOrDownXSliceCC, 3);
-        meshFilter.mesh.SetTriangles(SideOrSideXSliceC, 4);
-        meshFilter.mesh.SetTriangles(SideOrSideXSliceCC, 5);
+        meshFilter.mesh.SetTriangles(downFace, 0);
+        meshFilter.mesh.SetTriangles(upFace, 1);
+        meshFilter.mesh.SetTriangles(forwardFace, 2);
+        meshFilter.mesh.SetTriangles(backFace, 3);
+        meshFilter.mesh.SetTriangles(rightFace, 4);
+        meshFilter.mesh.SetTriangles(leftFace, 5);
     }
     /// <summary>
     /// Writes one quad for face i at addid. The face's corners come from entries i*4 to i*4+3 of
@@ -488,9 +488,9 @@ public class WindCapsule : MonoBehaviour {
         // The control point is 2pP - (pA + pC)/2, which puts the midpoint on pP. For example, pA
         // (0,0), pP (10,10) and pC (20,0) give a control point of (10,20), and ratio 0.5 returns
         // (10,10).
-        Vector3 dPart2 = ((pP * 2 - pC / 2) * 2 - pA) / 2;
-        Vector3 dstart = ((pA) + (dPart2 - (pA)) * ratio);
-        Vector3 dend = (dPart2 + ((pC) - dPart2) * ratio);
+        Vector3 controlPoint = ((pP * 2 - pC / 2) * 2 - pA) / 2;
+        Vector3 dstart = ((pA) + (controlPoint - (pA)) * ratio);
+        Vector3 dend = (controlPoint + ((pC) - controlPoint) * ratio);
         return dstart + ((dend) - dstart) * ratio;
     }
 }
