@@ -55,7 +55,7 @@ public class WindCapsule : MonoBehaviour {
         // new point becomes the spawn point. At least one point must already exist.
         if (Input.GetKeyDown("right")) {
             CurvePoint newCurvePoint = new CurvePoint();
-            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.right * 25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
+            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.right * 25, CurvePoints[CurvePoints.Count - 1].transform.localRotation);
             (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
@@ -63,7 +63,7 @@ public class WindCapsule : MonoBehaviour {
         }
         if (Input.GetKeyDown("left")) {
             CurvePoint newCurvePoint = new CurvePoint();
-            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.right * -25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
+            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.right * -25, CurvePoints[CurvePoints.Count - 1].transform.localRotation);
             (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
@@ -71,7 +71,7 @@ public class WindCapsule : MonoBehaviour {
         }
         if (Input.GetKeyDown("up")) {
             CurvePoint newCurvePoint = new CurvePoint();
-            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.up * 25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
+            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.up * 25, CurvePoints[CurvePoints.Count - 1].transform.localRotation);
             (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
@@ -79,7 +79,7 @@ public class WindCapsule : MonoBehaviour {
         }
         if (Input.GetKeyDown("down")) {
             CurvePoint newCurvePoint = new CurvePoint();
-            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.up * -25, CurvePoints[CurvePoints.Count - 1].transform.localRotation) as Transform;
+            newCurvePoint.transform = GameObject.Instantiate(CurvePoints[CurvePoints.Count - 1].transform, CurvePoints[CurvePoints.Count - 1].transform.position + Vector3.up * -25, CurvePoints[CurvePoints.Count - 1].transform.localRotation);
             (newCurvePoint.transform).name = "curve" + CurvePoints.Count;
             newCurvePoint.state = CurvePoints[CurvePoints.Count - 1].state;
             CurvePoints.Add(newCurvePoint);
@@ -173,8 +173,7 @@ public class WindCapsule : MonoBehaviour {
                 Vector2 offset = new Vector2(pos.x - pnt.x, pos.y - pnt.y);
                 Vector3 position = new Vector3((pos.x + pnt.x) / 2, (pos.y + pnt.y) / 2, 0);
                 
-				// 57.29578 converts radians to degrees.
-				Quaternion rotation = Quaternion.Euler(0, 0, Mathf.Atan2(offset.y, offset.x) * 57.29578f);
+				Quaternion rotation = Quaternion.Euler(0, 0, Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg);
                 
 				// 0.75 is the thickness; a depth of 25 matches the z range of -12.5 to 12.5 in the
 				// debug lines.
@@ -355,38 +354,25 @@ public class WindCapsule : MonoBehaviour {
         // Faces 0-1 are filled over X/Z, faces 2-3 over X/Y, and faces 4-5 over Y/Z.
         for (int i = 0; i < 6; i++) {
             if (i < 2) {
-                int iv = i;
                 for (int ix = 0; ix < x - 1; ix++) {
-                    int ixv = ix;
-                    int xsv = x;
                     for (int iz = 0; iz < z - 1; iz++) {
-                        int izv = iz;
-                        int zsv = z;
-                        CubeVerts(vertices, uvs, normals, colors, verticeIDs, uvIDs, normalIDs, ix, x, iv, y, iz, z, ixv, xsv, izv, zsv, i);
+                        CubeVerts(vertices, uvs, normals, colors, verticeIDs, uvIDs, normalIDs, ix, x, i, y, iz, z, ix, x, iz, z, i);
                     }
                 }
             }
             else if (i > 1 && i < 4) {
                 int iv = 1 - (i - 2);
                 for (int ix = 0; ix < x - 1; ix++) {
-                    int ixv = ix;
-                    int xsv = x;
                     for (int iy = 0; iy < y - 1; iy++) {
-                        int iyv = iy;
-                        int ysv = y;
-                        CubeVerts(vertices, uvs, normals, colors, verticeIDs, uvIDs, normalIDs, ix, x, iy, y, iv, z, ixv, xsv, iyv, ysv, i);
+                        CubeVerts(vertices, uvs, normals, colors, verticeIDs, uvIDs, normalIDs, ix, x, iy, y, iv, z, ix, x, iy, y, i);
                     }
                 }
             }
             else {
                 int iv = 1 - (i - 4);
                 for (int iy = 0; iy < y - 1; iy++) {
-                    int iyv = iy;
-                    int ysv = y;
                     for (int iz = 0; iz < z - 1; iz++) {
-                        int izv = iz;
-                        int zsv = z;
-                        CubeVerts(vertices, uvs, normals, colors, verticeIDs, uvIDs, normalIDs, iv, x, iy, y, iz, z, iyv, ysv, izv, zsv, i);
+                        CubeVerts(vertices, uvs, normals, colors, verticeIDs, uvIDs, normalIDs, iv, x, iy, y, iz, z, iy, y, iz, z, i);
                     }
                 }
             }
